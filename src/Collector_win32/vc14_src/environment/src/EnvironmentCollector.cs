@@ -24,17 +24,17 @@ namespace fenmeDex
             helper.InsertCols(2);
 
             ManagementObjectSearcher instance = new ManagementObjectSearcher("Select * from Win32_Environment Where SystemVariable=true");
-            foreach (ManagementObject var in instance.Get())
+            foreach (ManagementObject variable in instance.Get())
             {
                 string variable_name;
                 object obj;
 
-                obj = var.Properties["Name"].Value;
+                obj = variable.Properties["Name"].Value;
                 variable_name = (null == obj ? "" : obj.ToString());
                 helper.CreateRow(variable_name);
                 helper.InsertSTR("Variable Name", variable_name);
 
-                obj = var.Properties["VariableValue"].Value;
+                obj = variable.Properties["VariableValue"].Value;
                 variable_name = (null == obj ? "" : obj.ToString());
                 helper.InsertSTR("Value", variable_name);
 
@@ -61,17 +61,17 @@ namespace fenmeDex
                 query = "Select UserName, Name, VariableValue from Win32_Environment Where SystemVariable=false";
             }
             ManagementObjectSearcher instance = new ManagementObjectSearcher(query);
-            foreach (ManagementObject var in instance.Get())
+            foreach (ManagementObject variable in instance.Get())
             {
                 string variable_name;
                 object obj;
 
-                obj = var.Properties["Name"].Value;
+                obj = variable.Properties["Name"].Value;
                 variable_name = (null == obj ? "" : obj.ToString());
                 helper.CreateRow(variable_name);
                 helper.InsertSTR("Variable Name", variable_name);
 
-                obj = var.Properties["VariableValue"].Value;
+                obj = variable.Properties["VariableValue"].Value;
                 variable_name = (null == obj ? "" : obj.ToString());
                 helper.InsertSTR("Value", variable_name);
 
@@ -90,17 +90,17 @@ namespace fenmeDex
             helper.InsertCols(2);
 
             IDictionary objdic = Environment.GetEnvironmentVariables();
-            foreach (DictionaryEntry var in objdic)
+            foreach (DictionaryEntry variable in objdic)
             {
                 string variable_name;
                 object obj;
 
-                obj = var.Key;
+                obj = variable.Key;
                 variable_name = (null == obj ? "" : obj.ToString());
                 helper.CreateRow(variable_name);
                 helper.InsertSTR("Variable Name", variable_name);
 
-                obj = var.Value;
+                obj = variable.Value;
                 variable_name = (null == obj ? "" : obj.ToString());
                 helper.InsertSTR("Value", variable_name);
 
