@@ -89,8 +89,7 @@ namespace fenmeDex
             helper.CreateTable("Current");
             helper.InsertCols(2);
 
-            IDictionary objdic = Environment.GetEnvironmentVariables();
-            foreach (DictionaryEntry variable in objdic)
+            foreach (DictionaryEntry variable in Environment.GetEnvironmentVariables())
             {
                 string variable_name;
                 object obj;
